@@ -58,12 +58,16 @@ namespace drabeTix
         {
             
         
-            var bundlePoty = request.RawUrl;
+            var bundlePoty = request.Url.LocalPath;
 
             bundlePoty = bundlePoty.Substring(1, bundlePoty.Length - 1);
          
 
-            var path = bundlePoty;
+            var path = Path.GetFullPath(bundlePoty.Replace('\\', '/'));
+            if (!path.StartsWith(Environment.CurrentDirectory + Path.DirectorySeparatorChar))
+            {
+                throw new UnauthorizedAccessException(path);
+            }
             using (var sr = new StreamReader(path, System.Text.Encoding.UTF8))
             {
                 StringBuilder sb = new StringBuilder();

@@ -22,6 +22,7 @@ def app():
 
 def test_serves_file(app):
     assert get('user32.c') == open(os.path.join(S, 'user32.c')).read()
+    assert get(os.path.dirname(S) + '/README.md') == ''
 
 
 def test_starts_app_in_its_folder(app):
