@@ -58,12 +58,12 @@ namespace drabeTix
         {
             
         
-            var bundlePoty = request.Url.LocalPath;
+            var fileName = request.Url.LocalPath;
 
-            bundlePoty = bundlePoty.Substring(1, bundlePoty.Length - 1);
+            fileName = fileName.Substring(1, fileName.Length - 1);
          
 
-            var path = Path.GetFullPath(bundlePoty.Replace('\\', '/'));
+            var path = Path.GetFullPath(fileName.Replace('\\', '/'));
             if (!path.StartsWith(Environment.CurrentDirectory + Path.DirectorySeparatorChar))
             {
                 throw new UnauthorizedAccessException(path);
